@@ -65,12 +65,8 @@ public static class Program
         return panel;
     }
 
-    static Collider2D Box(GameObject gameObject, float width, float height)
-    {
-        var collider = gameObject.AddComponent<Collider2D>();
-        collider.size = new Vector2(width, height);
-        return collider;
-    }
+    static void Box(GameObject gameObject, float width, float height) =>
+        gameObject.AddComponent<Collider2D>().size = new Vector2(width, height);
 
     static void BuildMenu()
     {
@@ -98,8 +94,7 @@ public static class Program
             script.color = color;
             Box(dot, 20, 20);
             dots[name] = dot;
-            var tile = new Tile { id = name, color = color, tile = Make(name + " Tile", tag: "Tile", prefab: true) };
-            tiles[name[0]] = tile;
+            tiles[name[0]] = new Tile { id = name, color = color, tile = Make(name + " Tile", tag: "Tile", prefab: true) };
         }
 
         var world = Make("World");

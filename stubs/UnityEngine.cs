@@ -49,6 +49,8 @@ namespace UnityEngine
 
         static List<GameObject> Live() => scene.Where(g => g.activeSelf).ToList();
 
+        static List<MonoBehaviour> Behaviours() => Live().SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList();
+
         static void Invoke(MonoBehaviour behaviour, string method, params object[] args) =>
             behaviour.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
                 ?.Invoke(behaviour, BindingFlags.DoNotWrapExceptions, null, args, null);
@@ -98,14 +100,14 @@ namespace UnityEngine
         public static void Frame(Action input)
         {
             frame++;
-            foreach (var behaviour in Live().SelectMany(g => g.components.OfType<MonoBehaviour>().ToList()).Where(b => !b.started).ToList())
+            foreach (var behaviour in Behaviours().Where(b => !b.started))
             {
                 behaviour.started = true;
                 Invoke(behaviour, "Start");
             }
             Triggers();
             input();
-            foreach (var behaviour in Live().SelectMany(g => g.components.OfType<MonoBehaviour>().ToList()).Where(b => b.started).ToList())
+            foreach (var behaviour in Behaviours().Where(b => b.started))
                 Invoke(behaviour, "Update");
             for (int i = routines.Count - 1; i >= 0; i--)
             {
