@@ -181,9 +181,9 @@ public class GameManager : MonoBehaviour
         musicManager.PlayLoop();
     }
 
-    public void CheckTimedMove(bool mooved)
+    public void CheckTimedMove(bool moved)
     {
-        if(mooved && rhythmBar.GetComponent<RhythmBar>().CheckDotHit() == null)
+        if(moved && rhythmBar.GetComponent<RhythmBar>().CheckDotHit() == null)
         {
             FailLevel();
             Debug.Log("Moved too early...");

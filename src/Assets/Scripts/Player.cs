@@ -4,7 +4,7 @@ public class Player : MonoBehaviour
 {
     [SerializeField]
     public bool movable; // Check if player moved to new tile already
-    private bool mooved;
+    private bool moved;
 
     [SerializeField]
     private int position = -1;
@@ -30,7 +30,7 @@ public class Player : MonoBehaviour
         // Manage Player Input  
         ManageInput();
         if(position != 100)
-            gameManager.CheckTimedMove(mooved);
+            gameManager.CheckTimedMove(moved);
         SetTilePosition(position);
     }
 
@@ -44,7 +44,7 @@ public class Player : MonoBehaviour
                 if(position-9 >= 0 && gameManager.CheckValidMove(position-9))
                 {
                     position -= 9;
-                    mooved = true;
+                    moved = true;
                     movable = false;
                 }
             }
@@ -53,7 +53,7 @@ public class Player : MonoBehaviour
                 if (position+9 <= 44 && gameManager.CheckValidMove(position + 9))
                 {
                     position += 9;
-                    mooved = true;
+                    moved = true;
                     movable = false;
                 }
             }
@@ -62,7 +62,7 @@ public class Player : MonoBehaviour
                 if (position-1 >= 0 && (position - 1) % 9 != 8 && gameManager.CheckValidMove(position - 1))
                 {
                     position -= 1;
-                    mooved = true;
+                    moved = true;
                     movable = false;
                 }
             }
@@ -71,20 +71,20 @@ public class Player : MonoBehaviour
                 if (position == -1)
                 {
                     position = 18;
-                    mooved = true;
+                    moved = true;
                     movable = false;
                 }
                 else if (position == 26)
                 {
                     position = 100;
                     movable = false;
-                    mooved = true;
+                    moved = true;
                 }else if (position + 1 <= 44 && (position + 1) % 9 != 0)
                 {
                     if (gameManager.CheckValidMove(position + 1))
                     {
                         position += 1;
-                        mooved = true;
+                        moved = true;
                         movable = false;
                     }
                 }
@@ -108,22 +108,22 @@ public class Player : MonoBehaviour
             case 100:
                 // At Ending Tile
                 GetComponent<Transform>().transform.position = Vector2.MoveTowards(transform.position, new Vector2(8.5f, 0.4f), 50f*Time.deltaTime);
-                if (mooved)
+                if (moved)
                 {
                     Instantiate(effect, new Vector2(8.5f, 0.4f), Quaternion.identity);
                     cameraAnimator.SetTrigger("shake");
-                    mooved = false;
+                    moved = false;
                 }
                 break;
             default:
                 int col = tile % 9;
                 int row = tile / 9;
                 GetComponent<Transform>().transform.position = Vector2.MoveTowards(transform.position, new Vector2((1.75f * col) - 7f + 0.05f, (row * -1.5f) + 3f + 0.4f), 75f*Time.deltaTime);
-                if (mooved)
+                if (moved)
                 {
                     Instantiate(effect, new Vector2((1.75f * col) - 7f + 0.05f, (row * -1.5f) + 3f + 0.4f), Quaternion.identity);
                     cameraAnimator.SetTrigger("shake");
-                    mooved = false;
+                    moved = false;
                 }
                 break;
         }        
@@ -133,7 +133,7 @@ public class Player : MonoBehaviour
     {
         position = -1;
         movable = true;
-        mooved = false;
+        moved = false;
         locked = true;
     }
 }
