@@ -54,15 +54,14 @@ public class GameManager : MonoBehaviour
 
     void RunLevel()
     {
-        spawnTimer -= (float)(musicManager.GetTime() - lastTime);
+        spawnTimer -= musicManager.GetTime() - lastTime;
         lastTime = musicManager.GetTime();
         if (spawnTimer <= 0f && sequencePos < levels[currentLevel].GetSequenceSize())
         {
             string id = levels[currentLevel].GetSequenceID(sequencePos);
-            Color color = levels[currentLevel].GetSequenceColor(sequencePos);
             dotSpawner.GetComponent<DotSpawner>().Spawn(id, levels[currentLevel].GetSequenceTile(sequencePos), 312f);
             spawnTimer = 0.4688f;
-            player.GetComponent<Player>().locked = false;
+            player.locked = false;
             sequencePos++;
         }
         else if(spawnTimer <= 0f && sequencePos >= levels[currentLevel].GetSequenceSize() && !endOfLevel)
@@ -82,12 +81,12 @@ public class GameManager : MonoBehaviour
         Dot dot = rhythmBar.GetComponent<RhythmBar>().CheckDotHit();
         if(dot != null)
         {
-            if (levels[currentLevel].GetTileID(player.GetTilePosition()) == dot.id && !dot.hit && player.GetComponent<Player>().GetTilePosition() != lastPlayerPosition)
+            if (levels[currentLevel].GetTileID(player.GetTilePosition()) == dot.id && !dot.hit && player.GetTilePosition() != lastPlayerPosition)
             {
                 rhythmBar.GetComponent<RhythmBar>().SuccessfulHit(dot.color);
                 dot.hit = true;
-                lastPlayerPosition = player.GetComponent<Player>().GetTilePosition();
-                player.GetComponent<Player>().movable = true;
+                lastPlayerPosition = player.GetTilePosition();
+                player.movable = true;
                 Destroy(dot.gameObject);
             }
         }
@@ -103,7 +102,7 @@ public class GameManager : MonoBehaviour
 
     void CheckLevelComplete()
     {
-        if(player.GetComponent<Player>().GetTilePosition() == 100 && !loading)
+        if(player.GetTilePosition() == 100 && !loading)
         {
             loading = true;
             Debug.Log("Winner Winner Chicken Dinner");

@@ -103,11 +103,11 @@ public class Player : MonoBehaviour
         {
             case -1:
                 // At Starting Tile
-                GetComponent<Transform>().transform.position = new Vector2(-8.45f, 0.4f);
+                transform.position = new Vector2(-8.45f, 0.4f);
                 break;
             case 100:
                 // At Ending Tile
-                GetComponent<Transform>().transform.position = Vector2.MoveTowards(transform.position, new Vector2(8.5f, 0.4f), 50f*Time.deltaTime);
+                transform.position = Vector2.MoveTowards(transform.position, new Vector2(8.5f, 0.4f), 50f*Time.deltaTime);
                 if (moved)
                 {
                     Instantiate(effect, new Vector2(8.5f, 0.4f), Quaternion.identity);
@@ -118,7 +118,7 @@ public class Player : MonoBehaviour
             default:
                 int col = tile % 9;
                 int row = tile / 9;
-                GetComponent<Transform>().transform.position = Vector2.MoveTowards(transform.position, new Vector2((1.75f * col) - 7f + 0.05f, (row * -1.5f) + 3f + 0.4f), 75f*Time.deltaTime);
+                transform.position = Vector2.MoveTowards(transform.position, new Vector2((1.75f * col) - 7f + 0.05f, (row * -1.5f) + 3f + 0.4f), 75f*Time.deltaTime);
                 if (moved)
                 {
                     Instantiate(effect, new Vector2((1.75f * col) - 7f + 0.05f, (row * -1.5f) + 3f + 0.4f), Quaternion.identity);
